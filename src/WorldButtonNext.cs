@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class WorldButtonNext : WorldButton
+{
+    public override void Press()
+    {   
+        GameManager.Instance?.NextPiece();
+    }
+}
