@@ -57,6 +57,7 @@ public class PaintObject : MonoBehaviour
         _paintLayerMask = LayerMask.GetMask("Paint");
 
         MaterialSetup();
+        MakeBrush();
     }
 
     private void MaterialSetup()
