@@ -30,7 +30,7 @@ public class GameTests
     [Fact]
     public void MenuShowsWithMusicAndTimeStill_CreditsAndTutorialShowOneAtATime()
     {
-        string[] shows = Play("show; wait 1; show; GameManager.ToggleCredits; show; GameManager.ToggleTutorial; show");
+        string[] shows = Play("show; wait 1; show; GameManager.ToggleCredits; show; GameManager.ToggleTutorial; show; GameManager.ToggleCredits; show");
         Assert.Contains("MusicSource plays MenuMusic", shows[0]);
         Assert.StartsWith("MainMenu", shows[1]);
         Assert.Equal(FirstLine(shows[1]), FirstLine(shows[2]));
@@ -38,6 +38,7 @@ public class GameTests
         Assert.DoesNotContain("\nTutorial (", shows[3]);
         Assert.Contains("\nTutorial (", shows[4]);
         Assert.DoesNotContain("\nCredits (", shows[4]);
+        Assert.DoesNotContain("\nTutorial (", shows[5]);
     }
 
     [Fact]
@@ -56,9 +57,11 @@ public class GameTests
     public void ClickSpraysThePieceOnlyWhilePaintingAndUntilReleased()
     {
         string[] shows = Play("Point 400 300; Click 1; wait 0.5; Click 0; show; " + Painting + "Click 1; wait 0.5; Click 0; wait 0.1; show; wait 0.5; show");
+        Assert.DoesNotContain("SprayHiss", shows[0]);
         Assert.Contains("blits: 0 ", shows[1]);
-        Match spray = Regex.Match(shows[2], @"blits: (\d+) _SplatPos: \(0\.\d\d, 0\.\d\d, 1\.00, 0\.00\)");
+        Match spray = Regex.Match(shows[2], @"blits: (\d+) _SplatPos: \((\S+), (\S+), 1\.00, 0\.00\)");
         Assert.True(int.Parse(spray.Groups[1].Value) > 5, shows[2]);
+        Assert.All(new[] { spray.Groups[2].Value, spray.Groups[3].Value }, uv => Assert.InRange(float.Parse(uv), 0.04f, 0.96f)); // within the brush
         Assert.Contains(spray.Value, shows[3]);
         Assert.Contains("SprayLoopSource plays SprayHiss", shows[1]);
         Assert.Contains("SprayLoopSource stops SprayHiss", shows[1]);
@@ -89,7 +92,7 @@ public class GameTests
     [Fact]
     public void SecondTurnDuringATurnIsIgnored()
     {
-        string[] shows = Play(Painting + "RotateStencilCW 1; RotateStencilCW 1; wait 5.5; show; RotateStencilCW 1; wait 5.5; show");
+        string[] shows = Play(Painting + "RotateStencilCW 1; RotateStencilCCW 1; wait 5.5; show; RotateStencilCW 1; wait 5.5; show");
         Assert.Contains("ActiveStencil (0.00, 0.00, -2.50) rotation (0.00, 0.00, 270.00)", shows[1]);
         Assert.Contains("ActiveStencil (0.00, 0.00, -2.50) rotation (0.00, 0.00, 180.00)", shows[2]);
     }
@@ -119,11 +122,12 @@ public class GameTests
     [Fact]
     public void ClockTurnsWithTimeAndTheScoreScreenShowsWhenItRunsOut()
     {
-        string[] shows = Play("GameManager.StartGame; wait 15; show; wait 20; show");
+        string[] shows = Play("GameManager.StartGame; wait 15; show; wait 20; show; GameManager.StartGame; show");
         float hand = float.Parse(Regex.Match(shows[1], @"ClockHand \S+ \S+ \S+ rotation \(([\d.]+),").Groups[1].Value);
         Assert.InRange(hand, 89, 91); // half the game gone: -0.5 * 360 - 90
         Assert.StartsWith("ScoreScreen", shows[2]);
         Assert.Contains("ScoreScreenText (0.00, 0.00, 0.00) \"Your score is: 10\"", shows[2]);
+        Assert.Contains("ScoreText (0.00, 0.00, 0.00) \"0\"", shows[3]); // a new game starts from 0
     }
 
     [Fact]
