@@ -131,13 +131,12 @@ public static class Example
     private static void Run(string line)
     {
         string[] words = line.Split(' ', System.StringSplitOptions.RemoveEmptyEntries);
-        string text = words.Length > 1 ? string.Join(' ', words.Skip(1)) : null;
-        string[] target = words.FirstOrDefault()?.Split('.');
-        var component = target?.Length == 2
-            ? Object.FindObjectsByType<Component>(FindObjectsSortMode.None).FirstOrDefault(c => c.GetType().Name == target[0]) : null;
-        MethodInfo method = component?.GetType().GetMethod(target[1]);
-
         if (words.Length == 0) return;
+        string text = words.Length > 1 ? string.Join(' ', words.Skip(1)) : null;
+        string[] target = words[0].Split('.');
+        var component = Object.FindObjectsByType<Component>(FindObjectsSortMode.None).FirstOrDefault(c => c.GetType().Name == target[0]);
+        MethodInfo method = target.Length == 2 ? component?.GetType().GetMethod(target[1]) : null;
+
         if (words[0] == "wait")
             for (int frames = (int)System.MathF.Round(float.Parse(text) / PlayerLoop.Step); frames > 0 && !Application.isQuitting; frames--) PlayerLoop.Frame();
         else if (words[0] == "show") Show();

@@ -9,7 +9,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public enum FindObjectsSortMode { None, InstanceID }
+    public enum FindObjectsSortMode { None }
 
     public class Object
     {
@@ -42,7 +42,7 @@ namespace UnityEngine
         internal List<Component> components = new List<Component>();
         public int layer;
 
-        public GameObject(string name = "GameObject") { this.name = name; all.Add(this); AddComponent<Transform>(); }
+        public GameObject(string name) { this.name = name; all.Add(this); AddComponent<Transform>(); }
         public bool activeSelf { get; private set; } = true;
         public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
         public Transform transform => (Transform)components[0];
