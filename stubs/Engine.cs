@@ -125,6 +125,7 @@ namespace UnityEngine
     {
         internal readonly List<IEnumerator> coroutines = new List<IEnumerator>();
         internal bool awoken, started;
+        internal Action update;
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
@@ -132,8 +133,8 @@ namespace UnityEngine
             return new Coroutine();
         }
 
-        internal void Call(string message) =>
-            GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.CreateDelegate<Action>(this)();
+        internal Action Message(string name) =>
+            GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.CreateDelegate<Action>(this);
     }
 
     public class ScriptableObject : Object { }
@@ -149,9 +150,9 @@ namespace UnityEngine
             Time.deltaTime = Step * Time.timeScale;
             Time.time += Time.deltaTime;
             MonoBehaviour[] behaviours = Object.FindObjectsByType<MonoBehaviour>(FindObjectsSortMode.None);
-            foreach (MonoBehaviour b in behaviours.Where(b => !b.awoken)) { b.awoken = true; b.Call("Awake"); }
-            foreach (MonoBehaviour b in behaviours.Where(b => !b.started)) { b.started = true; b.Call("Start"); }
-            foreach (MonoBehaviour b in behaviours) b.Call("Update");
+            foreach (MonoBehaviour b in behaviours.Where(b => !b.awoken)) { b.awoken = true; b.Message("Awake")?.Invoke(); }
+            foreach (MonoBehaviour b in behaviours.Where(b => !b.started)) { b.started = true; b.update = b.Message("Update"); b.Message("Start")?.Invoke(); }
+            foreach (MonoBehaviour b in behaviours) b.update?.Invoke();
             foreach (MonoBehaviour b in behaviours)
                 foreach (IEnumerator routine in b.coroutines.ToList())
                     if (!routine.MoveNext()) b.coroutines.Remove(routine);
