@@ -52,7 +52,7 @@ public static class Example
         piece.AddComponent<MeshRenderer>().sharedMaterial = new Material(shader);
         var painter = Add<PaintObject>(paintObject, ("blitShader", shader), ("paintFrom", Make("PaintFrom", null, 0, 0, -5).transform),
             ("brushTex", new Texture2D(8, 8)), ("rt1", new RenderTexture(size.width, size.height, 0)),
-            ("rt2", new RenderTexture(size.width, size.height, 0)), ("paintGameObject", piece), ("spread", 0.1f), ("brushSize", 0.3f));
+            ("rt2", new RenderTexture(size.width, size.height, 0)), ("paintGameObject", piece), ("brushSize", 0.3f));
 
         GameObject Dock(string name, float x) => Make(name, null, x, -3, 0);
         var belt = Add<ConveyerBeltAnimationManager>(Make("Conveyer"), ("belt", Dock("Belt", 0)), ("paintObject", painter),

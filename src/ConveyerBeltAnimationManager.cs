@@ -27,6 +27,7 @@ public class ConveyerBeltAnimationManager : MonoBehaviour
 
     public void StartInAnimation(Action callback = null)
     {
+        StopAllCoroutines();
         StartCoroutine(Move(speed, leftDock.transform.position, centerDock.transform.position, belt.transform, callback));
         StartCoroutine(Move(
             speed,

@@ -192,7 +192,7 @@ public class PaintObject : MonoBehaviour
 
     public void SetPainting(bool painting)
     {
-        if (!_enabled) return;
+        if (!_enabled && painting) return;
 
         _painting = painting;
         if (painting)
@@ -209,7 +209,7 @@ public class PaintObject : MonoBehaviour
     Vector3 FibonacciSphere(int i)
     {
         float k = i + 0.5f;
-        float phi = Mathf.Acos(1 - 2 * k / count * spread);
+        float phi = Mathf.Acos(1 - 2 * k / count / spread);
         float theta = Mathf.PI * (1 + Mathf.Sqrt(5)) * k;
         float x = Mathf.Cos(theta) * Mathf.Sin(phi);
         float y = Mathf.Sin(theta) * Mathf.Sin(phi);

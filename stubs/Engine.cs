@@ -133,6 +133,8 @@ namespace UnityEngine
             return new Coroutine();
         }
 
+        public void StopAllCoroutines() => coroutines.Clear();
+
         internal Action Message(string name) =>
             GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.CreateDelegate<Action>(this);
     }
@@ -155,7 +157,7 @@ namespace UnityEngine
             foreach (MonoBehaviour b in behaviours) b.update?.Invoke();
             foreach (MonoBehaviour b in behaviours)
                 foreach (IEnumerator routine in b.coroutines.ToList())
-                    if (!routine.MoveNext()) b.coroutines.Remove(routine);
+                    if (b.coroutines.Contains(routine) && !routine.MoveNext()) b.coroutines.Remove(routine);
         }
     }
 

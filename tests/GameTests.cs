@@ -133,23 +133,26 @@ public class GameTests
     [Fact]
     public void CancelPausesOnlyWhilePlaying_TimeStands_ResumeOnlyLeavesThePause()
     {
-        string[] shows = Play("Cancel 1; show; " + Painting + "GameManager.ResumeGame; show; Cancel 1; show; wait 1; show; GameManager.ResumeGame; show");
+        string[] shows = Play("Cancel 1; show; " + Painting + "GameManager.ResumeGame; show; Point 400 300; Click 1; Cancel 1; Click 0; show; wait 1; show; GameManager.ResumeGame; wait 0.5; show");
         Assert.StartsWith("MainMenu", shows[1]);
         Assert.StartsWith("Painting", shows[2]);
         Assert.StartsWith("GamePaused", shows[3]);
         Assert.Contains("\nPauseMenu (", shows[3]);
         Assert.Equal(FirstLine(shows[3]), FirstLine(shows[4]));
         Assert.StartsWith("Painting", shows[5]);
+        Assert.Contains("blits: 5 ", shows[5]); // the release in the pause stopped the spray
     }
 
     [Fact]
     public void QuitGoesToTheMenu_FolderOpens_ExitEndsTheProgram()
     {
-        string[] shows = Play(Painting + "Cancel 1; GameManager.QuitGame; show; GameManager.OpenScreenShotFolder; GameManager.ExitGame; show");
-        Assert.Equal(2, shows.Length);
+        string[] shows = Play("GameManager.StartGame; wait 1; Cancel 1; GameManager.QuitGame; show; GameManager.StartGame; wait 1.1; show; "
+            + "GameManager.OpenScreenShotFolder; GameManager.ExitGame; show");
+        Assert.Equal(3, shows.Length);
         Assert.StartsWith("MainMenu", shows[1]);
-        Assert.Contains("OpenURL " + _data, shows[1]);
-        Assert.Contains("ExitGame", shows[1]);
+        Assert.StartsWith("AnimateIn", shows[2]); // the quit game's belt does not end the new game's ride
+        Assert.Contains("OpenURL " + _data, shows[2]);
+        Assert.Contains("ExitGame", shows[2]);
     }
 
     [Fact]
