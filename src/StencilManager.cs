@@ -23,7 +23,6 @@ public class StencilManager : MonoBehaviour
     {
         _instance = this;
 
-        _stencilButtons = new List<WorldButtonStencil>();
         _stencilButtons =
             FindObjectsByType<WorldButtonStencil>(FindObjectsSortMode.None).ToList();
     }
