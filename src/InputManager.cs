@@ -52,8 +52,7 @@ public class InputManager : MonoBehaviour
 
     private void OnClickDown()
     {
-        Vector2 screenPos = _mousePos;
-        Ray ray = Camera.main.ScreenPointToRay(screenPos);
+        Ray ray = Camera.main.ScreenPointToRay(_mousePos);
         RaycastHit hit;
 
         if (Physics.Raycast(ray, out hit))
